@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class DragDrop : MonoBehaviour, IDragHandler
+{
+  public Canvas canvas;
+  public Vector2 MousePos;
+  public RectTransform canvasRect;
+  public RectTransform recttransform;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+      
+       canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+       canvasRect = canvas.GetComponent<RectTransform>();
+       recttransform = this.gameObject.GetComponent<RectTransform>();
+    }
+
+    public void OnDrag(PointerEventData eventData) {
+        if(GameObject.Find("ToggleGen").GetComponent<ToggleGen>().Ons[0] != this.GetComponent<contentdata>().num){
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, Input.mousePosition,canvas.worldCamera, out MousePos);
+        recttransform.anchoredPosition = new Vector2(MousePos.x,MousePos.y);
+        this.transform.SetParent(canvas.transform, false);
+        }
+    }
+}
