@@ -26,6 +26,12 @@ static class Play
     public static string[] Login(string user, params string[] then) =>
         new[] { $"set Name InputField text {user}", "set Password InputField text pw", "click Login", "frame 5" }.Concat(then).ToArray();
 
+    // Scenes/SampleScene with the atlas alone (no site), then the commands.
+    public static string[] Sample(params string[] then) => new[] { "click Login", "frame 5" }.Concat(then).ToArray();
+
+    public static GameObject Region(string name) => Named(name).Single();
+    public static GameObject Mesh(string name) => Region(name).transform.GetChild(0).gameObject;
+
     // user_1 with 1_a.obj and 2_b.obj, user_20 and user_35 with the files their scripts ask for.
     public static HttpListener Site()
     {
