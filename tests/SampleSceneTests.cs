@@ -26,7 +26,7 @@ public class SampleSceneTests
     [Fact]
     public void AnAxisTurnsEachRegionBackToItsSavedOrientation()
     {
-        Play.Run(Play.Sample("click y", "click x"));
+        Play.Run(Play.Sample("click y", "click x", "click x"));
         var saved = Quaternion.AngleAxis(90, Vector3.left) * Quaternion.AngleAxis(90, Vector3.back);
         Assert.All(GameObject.Find("AtlasBRAIN").GetComponentsInChildren<BoxCollider>(true), c => Assert.Equal(saved.ToString(), c.transform.parent.rotation.ToString()));
         Assert.True(GameObject.Find("x").GetComponent<Toggle>().isOn);
