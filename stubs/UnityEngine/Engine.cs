@@ -31,7 +31,7 @@ namespace UnityEngine
         public static string SceneName;
 
         // The objects of the scene, in creation order.
-        public static List<GameObject> Scene() => objects.Where(g => g.inScene).ToList();
+        public static IEnumerable<GameObject> Scene() => objects.Where(g => g.inScene);
 
         public static GameObject Prefab(string path, GameObject prefab)
         {
@@ -43,7 +43,7 @@ namespace UnityEngine
         // Destroys every object of the scene and builds the scene of that name (empty if none).
         public static void Load(string scene)
         {
-            foreach (var g in Scene().Where(g => g.transform.parent == null)) Remove(g);
+            foreach (var g in Scene().Where(g => g.transform.parent == null).ToList()) Remove(g);
             coroutines.Clear();
             SceneName = scene;
             if (Scenes.TryGetValue(scene, out var build)) build();

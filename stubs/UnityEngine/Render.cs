@@ -8,6 +8,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
+        public Bounds bounds => Bounds.Around(vertices);
     }
 
     public class MeshFilter : Component
@@ -24,9 +25,7 @@ namespace UnityEngine
             get
             {
                 var mesh = GetComponent<MeshFilter>()?.mesh;
-                if (mesh == null) return new Bounds(transform.position, Vector3.zero);
-                var local = Bounds.Around(mesh.vertices);
-                return Bounds.World(transform, local.center, local.size);
+                return mesh == null ? new Bounds(transform.position, Vector3.zero) : Bounds.World(transform, mesh.bounds.center, mesh.bounds.size);
             }
         }
     }
@@ -81,9 +80,7 @@ namespace UnityEngine
         internal override void Added()
         {
             var mesh = GetComponent<MeshFilter>()?.mesh;
-            if (mesh == null) return;
-            var local = Bounds.Around(mesh.vertices);
-            (center, size) = (local.center, local.size);
+            if (mesh != null) (center, size) = (mesh.bounds.center, mesh.bounds.size);
         }
     }
 
