@@ -29,12 +29,12 @@ public class ColliderVisualizer : MonoBehaviour
         primitive.transform.localPosition = capsuleCollider.center;
         if (capsuleCollider.direction == 0)
         {
-            primitive.transform.rotation = Quaternion.Euler(90, 0, 0);
+            primitive.transform.localRotation = Quaternion.Euler(0, 0, 90);
         }
 
         if (capsuleCollider.direction == 2)
         {
-            primitive.transform.rotation = Quaternion.Euler(0, 0, 90);
+            primitive.transform.localRotation = Quaternion.Euler(90, 0, 0);
         }
 
         var scale = Vector3.one;
@@ -50,7 +50,7 @@ public class ColliderVisualizer : MonoBehaviour
         var cols = GetComponentsInChildren<Collider>();
         foreach (var col in cols)
         {
-            if (col.enabled == false)
+            if (col.enabled == false || col is not (SphereCollider or BoxCollider or CapsuleCollider))
             {
                 continue;
             }

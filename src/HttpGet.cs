@@ -15,10 +15,10 @@ public class HttpGet : MonoBehaviour
 
     public IEnumerator GetProblem()
     {
-        UnityWebRequest www = UnityWebRequest.Get("http://127.0.0.1:8000/media/user_20/HarvardOxford-cortl-maxprob-thr25-1mm2.obj");
+        using UnityWebRequest www = UnityWebRequest.Get("http://127.0.0.1:8000/media/user_20/HarvardOxford-cortl-maxprob-thr25-1mm2.obj");
         yield return www.Send();
 
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
         }

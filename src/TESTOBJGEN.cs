@@ -462,7 +462,8 @@ public class TESTOBJGEN : MonoBehaviour
 
     void OnError(IContextualizedError contextualizedError)
     {
-
+        Debug.Log(contextualizedError);
+        count_objects--;
     }
 
 

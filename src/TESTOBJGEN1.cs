@@ -39,8 +39,8 @@ public class TESTOBJGEN1 : MonoBehaviour
     }
     void ReadFiles()
     {
-        string target = Application.dataPath+"/Resources/BrainAtlas/HarvardOxford-cortl-maxprob-thr0-1mm";
-        string[] files = Directory.GetFiles(target, "*.obj", SearchOption.AllDirectories);
+        string target = "BrainAtlas/HarvardOxford-cortl-maxprob-thr0-1mm";
+        string[] files = Resources.LoadAll(target, typeof(GameObject)).Select(o => o.name).ToArray();
         foreach (var i in files)
         {
             string obj_load = "";
@@ -251,6 +251,8 @@ public class TESTOBJGEN1 : MonoBehaviour
 
     private void OnError(IContextualizedError contextualizedError)
     {
+        Debug.Log(contextualizedError);
+        count_objects--;
     }
 
     private void OnLoad(AssetLoaderContext assetLoaderContext)

@@ -105,7 +105,7 @@ public class Viewer : MonoBehaviour
             if (zoom == "zmin")
             {
                 //ズー?イン
-                if (r > 0.001)
+                if (r - diffR > 0.001)
                 {
                     r -= diffR;
                 }

@@ -59,7 +59,7 @@ public class Viewer1 : MonoBehaviour
             }
             else if (Input.GetKeyDown(KeyCode.W))
             {
-                if (r > 0.001)
+                if (r - diffR > 0.001)
                 {
                     r = r - diffR;
                 }
@@ -147,7 +147,7 @@ public class Viewer1 : MonoBehaviour
             }
             if (zoom == "zmin")
             {
-                if (r > 0.001)
+                if (r - diffR > 0.001)
                 {
                     r = r - diffR;
                 }

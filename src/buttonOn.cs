@@ -13,8 +13,8 @@ public class buttonOn : MonoBehaviour, IPointerDownHandler
         state = UP;
     }
 
-    // Update is called once per frame
-    void Update()
+    // LateUpdate is called once per frame, after every script's Update has read the state
+    void LateUpdate()
     {
        state = UP;
     }

@@ -2,14 +2,23 @@ using UnityEngine;
 
 public class testPositionFollow : MonoBehaviour
 {
+    GameObject Sphere;
+
     private void Update()
     {
         //Load Sphere
-        GameObject Sphere = (GameObject)Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(base.gameObject.transform), Quaternion.identity);
-        Sphere.GetComponent<MeshRenderer>().material.color = Color.red;
-        Sphere.transform.localScale *= 2;
-        Destroy(Sphere);
+        if (Sphere == null)
+        {
+            Sphere = (GameObject)Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(base.gameObject.transform), Quaternion.identity);
+            Sphere.GetComponent<MeshRenderer>().material.color = Color.red;
+            Sphere.transform.localScale *= 2;
+        }
+        Sphere.transform.position = GetCenterPosition(base.gameObject.transform);
+    }
 
+    private void OnDestroy()
+    {
+        Destroy(Sphere);
     }
     public static Vector3 GetCenterPosition(Transform target)
     {

@@ -58,5 +58,10 @@ public class AppTests
             Assert.Equal(region, loaded.transform.parent.name);
             Assert.Equal(Color.green, loaded.GetComponentsInChildren<MeshRenderer>(true).Single().material.color);
         }
+
+        var output = Play.Run(Play.Login("user_2"));
+        Assert.Contains("The input string 'x' was not in a correct format.", output);
+        Assert.Equal("1_Precentral_L", Play.Named("1_a.obj").Single().transform.parent.name);
+        Assert.Equal(3, GameObject.Find("AtlasBRAIN").transform.childCount);
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -5,19 +6,6 @@ using Xunit;
 
 public class ComponentTests
 {
-    // Sees, from its OnGUI, the Sphere that testPositionFollow makes and destroys in each frame.
-    class SphereProbe : MonoBehaviour
-    {
-        public static Transform seen;
-        public static Color color;
-
-        void OnGUI()
-        {
-            seen = GameObject.Find("Sphere(Clone)")?.transform;
-            if (seen != null) color = seen.GetComponent<MeshRenderer>().material.color;
-        }
-    }
-
     static string[] Empty(params string[] then) => new[] { "scene Empty" }.Concat(then).ToArray();
     static Transform Child(string parent, string name) => GameObject.Find(parent).transform.Find(name);
 
@@ -31,6 +19,11 @@ public class ComponentTests
         Assert.Equal(new[] { "1_a.obj", "2_b.obj" }, GameObject.Find("BRAIN").GetComponentsInChildren<BoxCollider>().Select(c => c.transform.parent.name));
         Assert.Equal("This is a 1", GameObject.Find("Loader").GetComponent<Text>().text);
         Assert.True(GameObject.Find("1_Frontal_Pole").transform.position == new Vector3(0, 4.4f, 0));
+
+        Play.Run(Play.Login("user_2", Empty("new BRAINPos", "new BRAIN BRAINPos", "new AtlasBRAIN BRAINPos", "new Slider", "add Slider Slider",
+            "new Loader", "add Loader Text", "add Loader TESTOBJGEN1", "set Loader TESTOBJGEN1 text Loader", "frame 4")));
+        Assert.Equal(new[] { "1_a.obj" }, GameObject.Find("BRAIN").GetComponentsInChildren<BoxCollider>().Select(c => c.transform.parent.name));
+        Assert.Equal(2, GameObject.Find("AtlasBRAIN").GetComponentsInChildren<BoxCollider>().Length);
     }
 
     [Fact]
@@ -39,6 +32,8 @@ public class ComponentTests
         var viewer = Play.Sample("new Eye", "add Eye Viewer1", "set Eye Viewer1 Camerapos Eye", "frame 2", "key Q");
         Play.Run(viewer);
         Assert.True(GameObject.Find("Eye").transform.position == new Vector3(6, 0, 0));
+        Play.Run(viewer.Concat(Enumerable.Repeat("key W", 6)).ToArray());
+        Assert.True(GameObject.Find("Eye").transform.position == new Vector3(1, 0, 0));
 
         var output = Play.Run(viewer.Concat(new[] { "key E", "mouse 1 100 100", "move 300 100", "release 1", "click ChengeView", "mouse 0 960 540" }).ToArray());
         Assert.Equal(0, Vector3.Distance(GameObject.Find("Eye").transform.position, new Vector3(5 * Mathf.Cos(0.4f), 0, -5 * Mathf.Sin(0.4f))), 3);
@@ -62,12 +57,13 @@ public class ComponentTests
         var get = Empty("new H", "add H HttpGet", "frame 2");
         using (Play.Site()) Assert.Equal("finished: " + Play.Cube("HarvardOxford-cortl-maxprob-thr25-1mm2", 0) + "\n", Play.Run(get));
         Assert.Equal("Cannot connect to destination host\nfinished: \n", Play.Run(get));
+        using (Server.Start(Directory.CreateTempSubdirectory().FullName)) Assert.Equal("HTTP/1.1 404 Not Found\nfinished: \n", Play.Run(get));
     }
 
     [Fact]
     public void ColliderVisualizerShowsEachEnabledCollider()
     {
-        Play.Run(Empty("new Box", "add Box BoxCollider", "new Ball Box", "add Ball SphereCollider", "set Ball SphereCollider radius 2",
+        Play.Run(Empty("new Box", "add Box BoxCollider", "new Mesh Box", "add Mesh MeshCollider", "new Ball Box", "add Ball SphereCollider", "set Ball SphereCollider radius 2",
             "new Pill Box", "add Pill CapsuleCollider", "set Pill CapsuleCollider direction 0", "new Off Box", "add Off BoxCollider", "set Off BoxCollider enabled false",
             "add Box ColliderVisualizer", "set Box BoxCollider size 2,3,4", "frame"));
         var cube = Child("Box", "Cube");
@@ -76,8 +72,9 @@ public class ComponentTests
         Assert.Equal(new Color(0.3f, 0.8f, 0.3f, 0.3f), cube.GetComponent<MeshRenderer>().material.color);
         Assert.Equal("Sprites/Default", cube.GetComponent<MeshRenderer>().material.shader.name);
         Assert.True(Child("Ball", "Sphere").localScale == new Vector3(4, 4, 4));
-        Assert.Equal(Quaternion.Euler(90, 0, 0).ToString(), Child("Pill", "Capsule").rotation.ToString());
+        Assert.Equal(Quaternion.Euler(0, 0, 90).ToString(), Child("Pill", "Capsule").localRotation.ToString());
         Assert.Equal(0, GameObject.Find("Off").transform.childCount);
+        Assert.Equal(0, GameObject.Find("Mesh").transform.childCount);
     }
 
     [Fact]
@@ -103,14 +100,13 @@ public class ComponentTests
     }
 
     [Fact]
-    public void TestPositionFollowMakesARedSphereAtTheCentreEachFrame()
+    public void TestPositionFollowKeepsARedSphereAtTheCentre()
     {
-        Engine.Scenes["Probe"] = () => new GameObject("Probe").AddComponent<SphereProbe>();
-        Play.Run("scene Probe", "new F", "new C F", "add C BoxCollider", "set C Transform position 1,2,3", "add F testPositionFollow", "frame 2");
-        Assert.True(SphereProbe.seen.position == new Vector3(1, 2, 3));
-        Assert.True(SphereProbe.seen.localScale == new Vector3(2, 2, 2));
-        Assert.Equal(Color.red, SphereProbe.color);
-        Assert.Empty(Play.Named("Sphere(Clone)"));
+        Play.Run(Empty("new F", "new C F", "add C BoxCollider", "set C Transform position 1,2,3", "add F testPositionFollow", "frame 2", "set C Transform position 4,5,6", "frame"));
+        var sphere = Play.Named("Sphere(Clone)").Single().transform;
+        Assert.True(sphere.position == new Vector3(4, 5, 6));
+        Assert.True(sphere.localScale == new Vector3(2, 2, 2));
+        Assert.Equal(Color.red, sphere.GetComponent<MeshRenderer>().material.color);
     }
 
     [Fact]

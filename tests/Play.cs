@@ -32,15 +32,17 @@ static class Play
     public static GameObject Region(string name) => Named(name).Single();
     public static GameObject Mesh(string name) => Region(name).transform.GetChild(0).gameObject;
 
-    // user_1 with 1_a.obj and 2_b.obj, user_20 and user_35 with the files their scripts ask for.
+    // user_1 with 1_a.obj and 2_b.obj, user_2 with 1_a.obj and a 2_b.obj that is no model,
+    // user_20 and user_35 with the files their scripts ask for.
     public static HttpListener Site()
     {
         var folder = Path.Combine(Path.GetTempPath(), "brain-site");
-        foreach (var (user, file, x) in new[] { ("user_1", "1_a", -30), ("user_1", "2_b", 30), ("user_20", "HarvardOxford-cortl-maxprob-thr25-1mm2", 0), ("user_35", "image_10426_1", 0) })
+        foreach (var (user, file, x) in new[] { ("user_1", "1_a", -30), ("user_1", "2_b", 30), ("user_2", "1_a", -30), ("user_20", "HarvardOxford-cortl-maxprob-thr25-1mm2", 0), ("user_35", "image_10426_1", 0) })
         {
             Directory.CreateDirectory(Path.Combine(folder, user));
             File.WriteAllText(Path.Combine(folder, user, file + ".obj"), Cube(file, x));
         }
+        File.WriteAllText(Path.Combine(folder, "user_2", "2_b.obj"), "o 2_b\nv 1 x 3\n");
         return Server.Start(folder);
     }
 

@@ -101,7 +101,7 @@ public class SampleSceneTests
         foreach (var (commands, offset) in new[]
         {
             (new string[0], new Vector3(5, 0, 0)), (new[] { "key Q" }, new Vector3(6, 0, 0)), (new[] { "key Q", "key W" }, new Vector3(5, 0, 0)),
-            (new[] { "scroll 1" }, new Vector3(4, 0, 0)), (new[] { "enter ScrollView", "scroll 1" }, new Vector3(5, 0, 0)),
+            (new[] { "scroll 1" }, new Vector3(4, 0, 0)), (Enumerable.Repeat("key W", 5).ToArray(), new Vector3(1, 0, 0)), (new[] { "enter ScrollView", "scroll 1" }, new Vector3(5, 0, 0)),
             (new[] { "mouse 1 100 100", "move 300 100" }, new Vector3(5 * Mathf.Cos(0.4f), 0, -5 * Mathf.Sin(0.4f))),
             (new[] { "click ChengeView", "click 1_Precentral_L/Precentral_L", "mouse 2 0 0" }, new Vector3(5, 0, 0))
         })

@@ -46,7 +46,13 @@ namespace TriLibCore
                 return null;
             }
             var path = new Uri(unityWebRequest.url).AbsolutePath;
-            var context = new AssetLoaderContext { Filename = path, RootGameObject = Engine.ReadObj(path.Substring(path.LastIndexOf('/') + 1), unityWebRequest.downloadHandler.text) };
+            var context = new AssetLoaderContext { Filename = path };
+            try { context.RootGameObject = Engine.ReadObj(path.Substring(path.LastIndexOf('/') + 1), unityWebRequest.downloadHandler.text); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                onError?.Invoke(new ContextualizedError(e.Message));
+                return null;
+            }
             onLoad(context);
             onProgress(context, 1);
             onMaterialsLoad(context);

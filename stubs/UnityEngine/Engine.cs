@@ -65,6 +65,8 @@ namespace UnityEngine
                 if (c.owner.gameObject.activeInHierarchy && c.Ready) c.Step();
             coroutines.RemoveAll(c => c.done);
             foreach (var b in behaviours.ToList())
+                if (Runs(b) && b.started) Call(() => Invoke(b, "LateUpdate"));
+            foreach (var b in behaviours.ToList())
                 if (Runs(b)) Call(() => Invoke(b, "OnGUI"));
             foreach (var o in destroying.ToList()) Remove(o);
             destroying.Clear();
@@ -102,8 +104,9 @@ namespace UnityEngine
 
         static void Remove(Object o)
         {
+            if (o.destroyed) return;
             o.destroyed = true;
-            if (o is MonoBehaviour b) behaviours.Remove(b);
+            if (o is MonoBehaviour b && behaviours.Remove(b)) Call(() => Invoke(b, "OnDestroy"));
             if (o is Component c && !(c is Transform)) c.gameObject.components.Remove(c);
             if (!(o is GameObject g)) return;
             objects.Remove(g);
@@ -114,17 +117,15 @@ namespace UnityEngine
         }
 
         // Reads an .obj model: a root named `name` with one child, named after the first o or g
-        // line (else "default"), holding its mesh.
+        // line (else "default"), holding its mesh. Text that is not a model throws, and makes nothing.
         public static GameObject ReadObj(string name, string text)
         {
             var lines = text.Split('\n').Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(p => p.Length > 1).ToList();
+            var vertices = lines.Where(p => p[0] == "v").Select(p => new Vector3(F(p[1]), F(p[2]), F(p[3]))).ToArray();
             var root = new GameObject(name);
             var child = new GameObject(lines.FirstOrDefault(p => p[0] == "o" || p[0] == "g")?[1] ?? "default");
             child.transform.SetParent(root.transform, false);
-            child.AddComponent<MeshFilter>().mesh = new Mesh
-            {
-                vertices = lines.Where(p => p[0] == "v").Select(p => new Vector3(F(p[1]), F(p[2]), F(p[3]))).ToArray()
-            };
+            child.AddComponent<MeshFilter>().mesh = new Mesh { vertices = vertices };
             child.AddComponent<MeshRenderer>();
             return root;
         }

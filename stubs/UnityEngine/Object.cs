@@ -60,7 +60,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Destroy(Object obj) => Engine.destroying.Add(obj);
+        public static void Destroy(Object obj) { if (obj != null) Engine.destroying.Add(obj); }
     }
 
     public class GameObject : Object

@@ -91,6 +91,8 @@ namespace UnityEngine
         public override Bounds bounds => Bounds.World(transform, center, Vector3.one * radius * 2);
     }
 
+    public class MeshCollider : Collider { }
+
     public class CapsuleCollider : Collider
     {
         public Vector3 center;
