@@ -13,15 +13,15 @@ public class ComponentTests
     public void TestObjGen1LoadsTheHarvardOxfordRegionsAndTheUsersModels()
     {
         using var site = Play.Site();
-        Play.Run(Play.Login("user_1", Empty("new BRAINPos", "new BRAIN BRAINPos", "new AtlasBRAIN BRAINPos", "new Slider", "add Slider Slider",
-            "new Loader", "add Loader Text", "add Loader TESTOBJGEN1", "set Loader TESTOBJGEN1 text Loader", "frame 4", "set Slider Slider value 1", "frame")));
+        var loader = Empty("new BRAINPos", "new BRAIN BRAINPos", "new AtlasBRAIN BRAINPos", "new Slider", "add Slider Slider",
+            "new Loader", "add Loader Text", "add Loader TESTOBJGEN1", "set Loader TESTOBJGEN1 text Loader", "frame 4");
+        Play.Run(Play.Login("user_1", loader.Concat(new[] { "set Slider Slider value 1", "frame" }).ToArray()));
         Assert.Equal(new[] { "1_Frontal_Pole", "2_Insular_Cortex" }, GameObject.Find("AtlasBRAIN").GetComponentsInChildren<BoxCollider>().Select(c => c.transform.parent.name).OrderBy(n => n));
         Assert.Equal(new[] { "1_a.obj", "2_b.obj" }, GameObject.Find("BRAIN").GetComponentsInChildren<BoxCollider>().Select(c => c.transform.parent.name));
         Assert.Equal("This is a 1", GameObject.Find("Loader").GetComponent<Text>().text);
         Assert.True(GameObject.Find("1_Frontal_Pole").transform.position == new Vector3(0, 4.4f, 0));
 
-        Play.Run(Play.Login("user_2", Empty("new BRAINPos", "new BRAIN BRAINPos", "new AtlasBRAIN BRAINPos", "new Slider", "add Slider Slider",
-            "new Loader", "add Loader Text", "add Loader TESTOBJGEN1", "set Loader TESTOBJGEN1 text Loader", "frame 4")));
+        Play.Run(Play.Login("user_2", loader));
         Assert.Equal(new[] { "1_a.obj" }, GameObject.Find("BRAIN").GetComponentsInChildren<BoxCollider>().Select(c => c.transform.parent.name));
         Assert.Equal(2, GameObject.Find("AtlasBRAIN").GetComponentsInChildren<BoxCollider>().Length);
     }
