@@ -36,7 +36,7 @@ public class GenIm : MonoBehaviour, IPointerDownHandler
         canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
         canvasRect = canvas.GetComponent<RectTransform>();
         GameObject clone = Instantiate((GameObject)Resources.Load("GuideLine"), new Vector3(5, 5, 0), Quaternion.identity);
-        ((Graphic)clone.GetComponent<Image>()).color = color;
+        clone.GetComponent<Image>().color = color;
 
         RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, this.button.transform.position,canvas.worldCamera, out ankerPos);
         clone.GetComponent<RectTransform>().anchoredPosition = new Vector2(ankerPos.x,ankerPos.y);

@@ -8,12 +8,12 @@ public class LineColor : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-     ((Graphic)this.gameObject.transform.parent.transform.Find("Background").gameObject.GetComponent<Image>()).color = color;
+     this.gameObject.transform.parent.transform.Find("Background").gameObject.GetComponent<Image>().color = color;
     }
 
     // Update is called once per frame
     void Update()
     {
-     ((Graphic)this.gameObject.transform.parent.transform.Find("Background").Find("Checkmark").gameObject.GetComponent<Image>()).color = color;
+     this.gameObject.transform.parent.transform.Find("Background").Find("Checkmark").gameObject.GetComponent<Image>().color = color;
     }
 }

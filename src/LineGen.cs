@@ -80,8 +80,8 @@ public class LineGen : MonoBehaviour
                         {
                             Lines[i,j] = LineGenerator(trans1,trans2);
                             Visited[i,j] = true;
-                            ((MeshRenderer)obj1.transform.GetChild(0).GetComponent<MeshRenderer>()).material.color = Color.blue;
-                            ((MeshRenderer)obj2.transform.GetChild(0).GetComponent<MeshRenderer>()).material.color = Color.blue;
+                            obj1.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = Color.blue;
+                            obj2.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = Color.blue;
                         }
                         else
                         { 

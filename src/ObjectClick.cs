@@ -11,6 +11,6 @@ public class ObjectClick : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         GameObject.Find("Viewer").GetComponent<Viewer>().target = this.gameObject;
-        ((MeshRenderer)this.GetComponent<MeshRenderer>()).material.color = Color.yellow;
+        this.GetComponent<MeshRenderer>().material.color = Color.yellow;
     }
 }

@@ -50,7 +50,7 @@ public class TESTOBJGEN1 : MonoBehaviour
             obj_load= obj_load+ "/"+NAME;
             obj_load = obj_load.Split('.')[0];
             Debug.Log(obj_load);
-            GameObject Obj =(GameObject) Instantiate((GameObject)Resources.Load(@obj_load), new Vector3(0, 0, 0), Quaternion.identity);
+            GameObject Obj = Instantiate((GameObject)Resources.Load(obj_load), new Vector3(0, 0, 0), Quaternion.identity);
             Obj.name= NAME.Split('.')[0];
             AtlasObjs.Add(Obj);
         }

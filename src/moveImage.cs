@@ -146,8 +146,8 @@ public class moveImage : MonoBehaviour, IPointerClickHandler
                     {
                         lines.GetGraph[ThisPlace[0], ThisPlace[1]] = false;
                         lines.GetVisited[ThisPlace[0], ThisPlace[1]] = false;
-                        ((MeshRenderer)lines.GetObjGen_Val.Objs[ThisPlace[0]].transform.GetChild(0).GetComponent<MeshRenderer>()).material.color = Color.white;
-                        ((MeshRenderer)lines.GetObjGen_Val.Objs[ThisPlace[1]].transform.GetChild(0).GetComponent<MeshRenderer>()).material.color = Color.white;
+                        lines.GetObjGen_Val.Objs[ThisPlace[0]].transform.GetChild(0).GetComponent<MeshRenderer>().material.color = Color.white;
+                        lines.GetObjGen_Val.Objs[ThisPlace[1]].transform.GetChild(0).GetComponent<MeshRenderer>().material.color = Color.white;
                          Destroy(lines.GetLines[ThisPlace[0],ThisPlace[1]]);
                          Destroy(this.gameObject);
                         break;

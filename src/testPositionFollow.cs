@@ -9,7 +9,7 @@ public class testPositionFollow : MonoBehaviour
         //Load Sphere
         if (Sphere == null)
         {
-            Sphere = (GameObject)Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(base.gameObject.transform), Quaternion.identity);
+            Sphere = Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(base.gameObject.transform), Quaternion.identity);
             Sphere.GetComponent<MeshRenderer>().material.color = Color.red;
             Sphere.transform.localScale *= 2;
         }
