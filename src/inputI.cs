@@ -27,7 +27,7 @@ public class inputI : MonoBehaviour, IPointerClickHandler
         passField = passField.GetComponent<InputField>();
         if (key)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Scenes/SampleScene");
+            SceneManager.LoadScene("Scenes/SampleScene");
         }
     }
 
@@ -45,7 +45,7 @@ public class inputI : MonoBehaviour, IPointerClickHandler
 
     IEnumerator GetRequest(string uri)
     {
-        using (UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Get(uri))
+        using (UnityWebRequest webRequest = UnityWebRequest.Get(uri))
         {
             // Request and wait for the desired page.
             yield return webRequest.SendWebRequest();

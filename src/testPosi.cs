@@ -5,8 +5,8 @@ public class testPosi : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        base.gameObject.transform.GetChild(0).transform.position -= GetCenterPosition(base.gameObject.transform);
-        Debug.Log(GetCenterPosition(base.gameObject.transform)); 
+        gameObject.transform.GetChild(0).transform.position -= GetCenterPosition(gameObject.transform);
+        Debug.Log(GetCenterPosition(gameObject.transform)); 
 
     }
 

@@ -6,7 +6,7 @@ public class testPosition : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        position = GetCenterPosition(base.gameObject.transform);
+        position = GetCenterPosition(gameObject.transform);
     }
 
     // Update is called once per frame

@@ -9,11 +9,11 @@ public class testPositionFollow : MonoBehaviour
         //Load Sphere
         if (Sphere == null)
         {
-            Sphere = Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(base.gameObject.transform), Quaternion.identity);
+            Sphere = Instantiate((GameObject)Resources.Load("Sphere"), GetCenterPosition(gameObject.transform), Quaternion.identity);
             Sphere.GetComponent<MeshRenderer>().material.color = Color.red;
             Sphere.transform.localScale *= 2;
         }
-        Sphere.transform.position = GetCenterPosition(base.gameObject.transform);
+        Sphere.transform.position = GetCenterPosition(gameObject.transform);
     }
 
     private void OnDestroy()
