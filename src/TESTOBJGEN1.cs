@@ -44,7 +44,7 @@ public class TESTOBJGEN1 : MonoBehaviour
         foreach (var i in files)
         {
             string obj_load = "";
-            obj_load += "BrainAtlas/HarvardOxford-cortl-maxprob-thr0-1mm";
+            obj_load += target;
             string[] NAMES = i.Split('/');
             string NAME = NAMES[NAMES.Length - 1].Split('\\')[NAMES[NAMES.Length - 1].Split('\\').Length - 1];
             obj_load= obj_load+ "/"+NAME;

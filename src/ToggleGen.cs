@@ -71,7 +71,6 @@ public class ToggleGen : MonoBehaviour
 
                 //?在の選択デ??セットを取得
                 GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
-                var selectedObj = GameObject.FindGameObjectWithTag("SelectGraph").GetComponent<SelectGraph>().GraphsGuideLines;
 
                 for (int i = 0; i < 2; i++)
                 {

@@ -117,11 +117,8 @@ public class moveImage : MonoBehaviour, IPointerClickHandler
         float distanceEffect = 0.1f;
 
 
-        Vector2 Start_S = Startpos + (normal * dist) * distanceEffect;
-        Vector2 End_E = endpos + (normal * dist) * distanceEffect;
-
-        Startpos = Start_S;
-        endpos = End_E;
+        Startpos = Startpos + (normal * dist) * distanceEffect;
+        endpos = endpos + (normal * dist) * distanceEffect;
 
         float distance = Vector2.Distance(Startpos, endpos);
         float rotate = GetAngle(Startpos, endpos);
