@@ -11,7 +11,7 @@ public class testtrilib : MonoBehaviour
         if (GUILayout.Button("Load Model from URL"))
         {
 
-            // D - Creates an AssetLoaderOptions instance with default parameters.
+            // Creates an AssetLoaderOptions instance with default parameters.
             var assetLoaderOptions = AssetLoader.CreateDefaultLoaderOptions(false);
 
             AssetDownloader.LoadModelFromUri(AssetDownloader.CreateWebRequest("http://127.0.0.1:8000/media/user_35/image_10426_1.obj", AssetDownloader.HttpRequestMethod.Get, null, 2000),/* Web Request */
